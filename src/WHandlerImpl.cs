@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using WPresage;
+using static WPresage;
 
 public class WHandlerImpl : IADHandler{
 	//필수 구현 코드

@@ -18,10 +18,10 @@ public static class Example
 
 	static AudioClip[] Clips( string name, int count)
 	{
-		AudioClip[] clips = new AudioClip[ count];
+		AudioClip[] clips = new AudioClip[count];
 		for ( int i = 0; i < count; ++i)
 		{
-			clips[ i] = new AudioClip { name = name + i };
+			clips[i] = new AudioClip { name = name + i };
 		}
 		return clips;
 	}
@@ -84,25 +84,25 @@ public static class Example
 	public static string Run( string command)
 	{
 		string[] words = command.Split( ' ', StringSplitOptions.RemoveEmptyEntries);
-		if ( words.Length == 2 && words[ 0] == "wait")
+		if ( words.Length == 2 && words[0] == "wait")
 		{
-			Frames( words[ 1], false);
+			Frames( words[1], false);
 		}
-		else if ( words.Length == 2 && words[ 0] == "hold")
+		else if ( words.Length == 2 && words[0] == "hold")
 		{
-			Frames( words[ 1], true);
+			Frames( words[1], true);
 		}
-		else if ( words.Length == 3 && words[ 0] == "key")
+		else if ( words.Length == 3 && words[0] == "key")
 		{
-			Frames( words[ 2], false, Array.ConvertAll( words[ 1].Split( '+'), Enum.Parse<KeyCode>));
+			Frames( words[2], false, Array.ConvertAll( words[1].Split( '+'), Enum.Parse<KeyCode>));
 		}
-		else if ( words.Length == 3 && words[ 0] == "tap")
+		else if ( words.Length == 3 && words[0] == "tap")
 		{
-			Tap( new Vector3( float.Parse( words[ 1]), float.Parse( words[ 2]), 0f));
+			Tap( new Vector3( float.Parse( words[1]), float.Parse( words[2]), 0f));
 		}
-		else if ( words.Length == 2 && words[ 0] == "tap")
+		else if ( words.Length == 2 && words[0] == "tap")
 		{
-			Rect rect = ( Rect)typeof( ThatHudManager).GetField( "rect" + words[ 1]).GetValue( game.thatHudManager);
+			Rect rect = ( Rect)typeof( ThatHudManager).GetField( "rect" + words[1]).GetValue( game.thatHudManager);
 			Tap( new Vector3( rect.x + rect.width * 0.5f, Screen.height - rect.y - rect.height * 0.5f, 0f));
 		}
 		else

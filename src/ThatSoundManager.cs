@@ -34,7 +34,7 @@ public class ThatSoundManager : MonoBehaviour
 		if ( ThatDataManager.EnableMusic)
 		{
 			musicSource.Stop();
-			musicSource.clip = audioSongs[ Random.Range( 0, ThatDataManager.Is20SongUnlock ? 20 : 10)];
+			musicSource.clip = audioSongs[Random.Range( 0, ThatDataManager.Is20SongUnlock ? 20 : 10)];
 			musicSource.Play();
 			musicVolumeTarget = 1f;
 		}

@@ -19,13 +19,13 @@ public class ThatTriangleManager : MonoBehaviour
 	public Color topColor, botColor, wallColor, collideColor;
 	public Color topColorTarget, botColorTarget, wallColorTarget, collideColorTarget;
 
-	// [ column slot, row * 2 (+1 for the one pointing down)]
-	TriangleAnimation[,] triangles = new TriangleAnimation[ columnCount, rowCount * 2];
+	// [column slot, row * 2 (+1 for the one pointing down)]
+	TriangleAnimation[,] triangles = new TriangleAnimation[columnCount, rowCount * 2];
 	int firstColumn = 0;
 	// x: where its base starts, y: 1 from the top, -1 from the bottom, z: its height in rows
 	List<Vector3> spikes = new List<Vector3>();
 	// the column of the next spike roll, top and bottom
-	int[] nextSpikeColumn = new int[ 2];
+	int[] nextSpikeColumn = new int[2];
 	Vector3 linePosition = Vector3.zero;
 
 	public void MyStart()
@@ -44,12 +44,12 @@ public class ThatTriangleManager : MonoBehaviour
 				GameObject triangle = new GameObject( "Triangle");
 				triangle.AddComponent<MeshFilter>().mesh = i % 2 == 0 ? upMesh : downMesh;
 				triangle.AddComponent<MeshCollider>().sharedMesh = i % 2 == 0 ? upMesh : downMesh;
-				triangles[ slot, i] = triangle.AddComponent<TriangleAnimation>();
+				triangles[slot, i] = triangle.AddComponent<TriangleAnimation>();
 			}
 		}
 
 		firstColumn = Mathf.FloorToInt( -behindLine / side);
-		nextSpikeColumn[ 0] = nextSpikeColumn[ 1] = firstColumn;
+		nextSpikeColumn[0] = nextSpikeColumn[1] = firstColumn;
 		for ( int column = firstColumn; column < firstColumn + columnCount; ++column)
 		{
 			PlaceColumn( column);
@@ -72,7 +72,7 @@ public class ThatTriangleManager : MonoBehaviour
 	public void ResetInfo()
 	{
 		spikes.Clear();
-		nextSpikeColumn[ 0] = nextSpikeColumn[ 1] = firstColumn + columnCount + 2;
+		nextSpikeColumn[0] = nextSpikeColumn[1] = firstColumn + columnCount + 2;
 		foreach ( TriangleAnimation triangle in triangles)
 		{
 			triangle.isSpike = false;
@@ -84,7 +84,7 @@ public class ThatTriangleManager : MonoBehaviour
 	{
 		for ( int edge = 0; edge < 2; ++edge)
 		{
-			while ( nextSpikeColumn[ edge] <= column + 2)
+			while ( nextSpikeColumn[edge] <= column + 2)
 			{
 				AddSpike( edge);
 			}
@@ -97,7 +97,7 @@ public class ThatTriangleManager : MonoBehaviour
 			bool down = i % 2 == 1;
 			Vector3 corner = new Vector3( column * side + ( ( row + ( down ? 1 : 0)) % 2) * side * 0.5f, -fieldHalfHeight + row * rowHeight, 0f);
 			Vector3 center = corner + new Vector3( side * 0.5f, rowHeight * ( down ? 2f : 1f) / 3f, 0f);
-			TriangleAnimation triangle = triangles[ slot, i];
+			TriangleAnimation triangle = triangles[slot, i];
 			triangle.transform.position = corner;
 			triangle.IsTop = center.y > 0f;
 			triangle.isSpike = InSpike( center);
@@ -112,9 +112,9 @@ public class ThatTriangleManager : MonoBehaviour
 		int height = ThatDataManager.IsTutorial ? 0 : Random.Range( spikeBase, spikeTip + 1);
 		if ( height > 0)
 		{
-			spikes.Add( new Vector3( nextSpikeColumn[ edge] * side, edge == 0 ? 1f : -1f, height));
+			spikes.Add( new Vector3( nextSpikeColumn[edge] * side, edge == 0 ? 1f : -1f, height));
 		}
-		nextSpikeColumn[ edge] += Mathf.Max( height, 1) + Random.Range( pauseMin, pauseMax + 1);
+		nextSpikeColumn[edge] += Mathf.Max( height, 1) + Random.Range( pauseMin, pauseMax + 1);
 		spikes.RemoveAll( spike => spike.x + spike.z * side < firstColumn * side);
 	}
 
@@ -143,9 +143,9 @@ public class ThatTriangleManager : MonoBehaviour
 			collided = hit.collider.GetComponent<TriangleAnimation>();
 		}
 
-		Vector3[] vertices = new Vector3[ triangles.Length * 3];
-		Color[] colors = new Color[ vertices.Length];
-		int[] indices = new int[ vertices.Length];
+		Vector3[] vertices = new Vector3[triangles.Length * 3];
+		Color[] colors = new Color[vertices.Length];
+		int[] indices = new int[vertices.Length];
 		int n = 0;
 		foreach ( TriangleAnimation triangle in triangles)
 		{
@@ -156,9 +156,9 @@ public class ThatTriangleManager : MonoBehaviour
 			}
 			foreach ( Vector3 vertex in triangle.GetComponent<MeshFilter>().mesh.vertices)
 			{
-				vertices[ n] = triangle.transform.position + vertex;
-				colors[ n] = color;
-				indices[ n] = n;
+				vertices[n] = triangle.transform.position + vertex;
+				colors[n] = color;
+				indices[n] = n;
 				++n;
 			}
 		}

@@ -388,24 +388,24 @@ namespace UnityEngine
 	{
 		static Dictionary<string, float> values = new Dictionary<string, float>();
 
-		public static int GetInt( string key, int defaultValue = 0) { return values.ContainsKey( key) ? ( int)values[ key] : defaultValue; }
-		public static float GetFloat( string key, float defaultValue = 0f) { return values.ContainsKey( key) ? values[ key] : defaultValue; }
-		public static void SetInt( string key, int value) { values[ key] = value; }
-		public static void SetFloat( string key, float value) { values[ key] = value; }
+		public static int GetInt( string key, int defaultValue = 0) { return values.ContainsKey( key) ? ( int)values[key] : defaultValue; }
+		public static float GetFloat( string key, float defaultValue = 0f) { return values.ContainsKey( key) ? values[key] : defaultValue; }
+		public static void SetInt( string key, int value) { values[key] = value; }
+		public static void SetFloat( string key, float value) { values[key] = value; }
 		public static void DeleteAll() { values.Clear(); }
 	}
 
 	public class Mesh
 	{
-		public Vector3[] vertices = new Vector3[ 0];
-		public Color[] colors = new Color[ 0];
-		public int[] triangles = new int[ 0];
+		public Vector3[] vertices = new Vector3[0];
+		public Color[] colors = new Color[0];
+		public int[] triangles = new int[0];
 
 		public void Clear()
 		{
-			vertices = new Vector3[ 0];
-			colors = new Color[ 0];
-			triangles = new int[ 0];
+			vertices = new Vector3[0];
+			colors = new Color[0];
+			triangles = new int[0];
 		}
 
 		public void SetTriangles( int[] indices, int submesh) { triangles = indices; }
@@ -502,7 +502,7 @@ namespace UnityEngine
 				Vector3 offset = collider.transform.position;
 				for ( int i = 0; i + 2 < t.Length; i += 3)
 				{
-					float distance = Intersect( ray, v[ t[ i]] + offset, v[ t[ i + 1]] + offset, v[ t[ i + 2]] + offset);
+					float distance = Intersect( ray, v[t[i]] + offset, v[t[i + 1]] + offset, v[t[i + 2]] + offset);
 					if ( distance >= 0f && distance < hitInfo.distance)
 					{
 						hitInfo.collider = collider;

@@ -298,6 +298,7 @@ public class JobTests
 		ThatTriangleManager field = game.thatTriangleManager;
 		float x0 = game.thatLineManager.GetCurrentPosition().x;
 		int walls = 0;
+		float lastWallX = float.MinValue;
 		for ( float x = x0; x < x0 + 15f; x += 0.05f)
 		{
 			TriangleAnimation wall = null;
@@ -308,6 +309,9 @@ public class JobTests
 			if ( game.CheckCollision( new Vector3( x, 3.75f, 0f), ref wall))
 			{
 				Assert.True( wall.IsWall() && wall.IsTop);
+				// pauseMin = 1: a column of 0.92 at least between two spikes
+				Assert.True( x - lastWallX < 0.06f || x - lastWallX > 0.9f);
+				lastWallX = x;
 				++walls;
 			}
 		}

@@ -457,7 +457,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
 		public float distance;
 	}
 
@@ -507,7 +506,6 @@ namespace UnityEngine
 					{
 						hitInfo.collider = collider;
 						hitInfo.distance = distance;
-						hitInfo.point = ray.origin + ray.direction * distance;
 					}
 				}
 			}
@@ -546,17 +544,14 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public float pitch = 1f;
-		public bool isPlaying;
 
 		public void Play()
 		{
-			isPlaying = true;
 			Debug.Log( "music " + clip.name);
 		}
 
 		public void Stop()
 		{
-			isPlaying = false;
 		}
 
 		public void PlayOneShot( AudioClip clip, float volumeScale)

@@ -241,6 +241,7 @@ public class ThatLineManager : MonoBehaviour {
 			Vector3 adjPosition = prev + (currentPosition - prev) * originLenRate;
 			Vector3 dif = adjPosition - currentPosition;
 			currentPosition += dif;
+			currentPosition.y = yBound;
 		}
 		if ( currentPosition.y < -yBound) 
 		{
@@ -251,6 +252,7 @@ public class ThatLineManager : MonoBehaviour {
 			Vector3 adjPosition = prev + (currentPosition - prev) * originLenRate;
 			Vector3 dif = adjPosition - currentPosition;
 			currentPosition += dif;
+			currentPosition.y = -yBound;
 		}
 
 		futureVector = direction.normalized;

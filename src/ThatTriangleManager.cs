@@ -31,7 +31,7 @@ public class ThatTriangleManager : MonoBehaviour
 	public void MyStart()
 	{
 		Mesh upMesh = new Mesh();
-		upMesh.vertices = new Vector3[] { Vector3.zero, new Vector3( side, 0f, 0f), new Vector3( side * 0.5f, rowHeight, 0f) };
+		upMesh.vertices = new Vector3[] { Vector3.zero, new Vector3( side * 0.5f, rowHeight, 0f), new Vector3( side, 0f, 0f) };
 		upMesh.SetTriangles( new int[] { 0, 1, 2 }, 0);
 		Mesh downMesh = new Mesh();
 		downMesh.vertices = new Vector3[] { new Vector3( 0f, rowHeight, 0f), new Vector3( side, rowHeight, 0f), new Vector3( side * 0.5f, 0f, 0f) };

@@ -484,8 +484,8 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		// The nearest triangle of an enabled MeshCollider that the ray passes inside of
-		// (a ray along an edge or through a corner hits nothing).
+		// The nearest triangle of an enabled MeshCollider that the ray passes inside of, from
+		// its front, where it winds clockwise (a ray along an edge or through a corner hits nothing).
 		public static bool Raycast( Ray ray, out RaycastHit hitInfo)
 		{
 			hitInfo = new RaycastHit { distance = float.MaxValue };
@@ -518,7 +518,7 @@ namespace UnityEngine
 			Vector3 ac = c - a;
 			Vector3 p = Vector3.Cross( ray.direction, ac);
 			float det = Vector3.Dot( ab, p);
-			if ( Mathf.Abs( det) < 1e-8f)
+			if ( det < 1e-8f)
 			{
 				return -1f;
 			}

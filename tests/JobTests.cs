@@ -17,6 +17,7 @@ public class JobTests
 		ThatDataManager.EnableVoice = ThatDataManager.EnableMusic = true;
 		ThatDataManager.IsTutorial = false;
 		ThatUtil.ignoreInputDuration = 0f;
+		Time.deltaTime = 1f / 60f;
 		Console.SetOut( log);
 		game = Example.BuildScene();
 	}
@@ -153,6 +154,13 @@ public class JobTests
 		Assert.True( held.y > start.y && held.x > start.x);
 		Assert.True( released.y < held.y && released.x > held.x);
 		Assert.InRange( game.thatDataManager.currentTime, 0.6f, 0.75f);
+
+		// a long frame carries the line past the top: it stops on the bound and slides along it
+		game = Example.BuildScene();
+		Play();
+		Time.deltaTime = 0.32f;
+		Run( "hold 3");
+		Assert.Equal( 3.75f, game.thatLineManager.GetCurrentPosition().y);
 	}
 
 	[Fact]

@@ -289,7 +289,7 @@ public class ThatMainGame : MonoBehaviour
 			{
 				if(ThatDataManager.IsReverseColor == true)
 				{
-					randomColorIndex = ThatUtil.RandomIndex(randomColorIndex, colors.Length);;
+					randomColorIndex = ThatUtil.RandomIndex(randomColorIndex, colors.Length);
 					Color color = colors[randomColorIndex];
 					thatTriangleManager.topColorTarget = color;
 					thatTriangleManager.botColorTarget = color;
@@ -299,7 +299,7 @@ public class ThatMainGame : MonoBehaviour
 				}
 				else
 				{
-					randomColorIndex = ThatUtil.RandomIndex(randomColorIndex, colors.Length);;
+					randomColorIndex = ThatUtil.RandomIndex(randomColorIndex, colors.Length);
 					Color color = colors[randomColorIndex];
 					thatTriangleManager.topColorTarget = color;
 					thatTriangleManager.botColorTarget = color;
@@ -1075,7 +1075,7 @@ public class ThatMainGame : MonoBehaviour
 
 	void FakeMove(float amount)
 	{
-		currentPosition += Vector3.right * (float)ThatLineManager.StartLineSpeed * Time.deltaTime * Mathf.Sqrt(3f) * amount;
+		currentPosition += Vector3.right * ThatLineManager.StartLineSpeed * Time.deltaTime * Mathf.Sqrt(3f) * amount;
 		thatTriangleManager.SetCurrentLinePosition(currentPosition);
 		thatCameraInfo.SetPosition(currentPosition);
 		thatCameraInfo.EndKillCam();

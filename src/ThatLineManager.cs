@@ -201,7 +201,7 @@ public class ThatLineManager : MonoBehaviour {
 		// triangle height: A_len_sqrt3 / 2
 		// triangle side: A_len
 		// A_len: X / sin( Y * degree)
-		float degree = 0.017453292f;
+		float degree = Mathf.Deg2Rad;
 		float startX = 0.15f;
 		float startY = 20.0f;
 		if ( isDash)

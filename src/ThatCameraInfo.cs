@@ -17,7 +17,7 @@ public class ThatCameraInfo : MonoBehaviour
 	public ThatPattern currentPattern = ThatPattern.FanIn;
 	public GameObject renderCamera;
 	public ThatDataManager thatDataManager;
-	public ThatHudManager thatScoreManager;
+	public ThatHudManager thatHudManager;
 	public ThatSoundManager thatSoundManager;
 
 	ThatMainGame thatMainGame;

@@ -245,7 +245,7 @@ public class ThatMainGame : MonoBehaviour
 		thatHudManager.thatMainGame = this;
 		//------------------------------
 		thatCameraInfo.thatDataManager = thatDataManager;
-		thatCameraInfo.thatScoreManager = thatHudManager;
+		thatCameraInfo.thatHudManager = thatHudManager;
 		thatCameraInfo.thatSoundManager = thatSoundManager;
 		thatHudManager.thatDataManager = thatDataManager;
 		thatDataManager.thatSoundManager = thatSoundManager;

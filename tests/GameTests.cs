@@ -5,13 +5,13 @@ using Xunit;
 
 [assembly: CollectionBehavior( DisableTestParallelization = true)]
 
-// The jobs of ../shared/JOBS.md, played through the example's scene and its commands.
-public class JobTests
+// What a player does, played through the example's scene and its commands.
+public class GameTests
 {
 	StringWriter log = new StringWriter();
 	ThatMainGame game;
 
-	public JobTests()
+	public GameTests()
 	{
 		PlayerPrefs.DeleteAll();
 		ThatDataManager.EnableVoice = ThatDataManager.EnableMusic = true;
